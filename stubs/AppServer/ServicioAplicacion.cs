@@ -127,13 +127,7 @@ namespace AppServer
         {
             this.VerificarSesion();
             var sql = string.IsNullOrEmpty(CommandText) ? "SELECT * FROM " + Citar(ProviderName) : CommandText;
-            var filas = this.Ejecutar(sql, Params, comando =>
-            {
-                using (var lector = comando.ExecuteReader())
-                {
-                    return Filas(lector, Count);
-                }
-            });
+            var filas = this.Consultar(sql, Params, Count);
             RecsOut = filas.Count;
             return string.Join("\n", filas);
         }
@@ -148,13 +142,7 @@ namespace AppServer
         public object AS_GetProviderNames()
         {
             this.VerificarSesion();
-            return string.Join("\n", this.Ejecutar("SELECT name FROM sqlite_master WHERE type = 'table' ORDER BY name", null, comando =>
-            {
-                using (var lector = comando.ExecuteReader())
-                {
-                    return Filas(lector, -1);
-                }
-            }));
+            return string.Join("\n", this.Consultar("SELECT name FROM sqlite_master WHERE type = 'table' ORDER BY name", null, -1));
         }
 
         public object AS_GetParams(string ProviderName, ref object OwnerData)
@@ -167,13 +155,7 @@ namespace AppServer
         {
             this.VerificarSesion();
             var sql = "SELECT * FROM " + Citar(ProviderName) + " WHERE " + Citar(this.Columnas(ProviderName)[0]) + " = @p1";
-            return this.Ejecutar(sql, new[] { Row }, comando =>
-            {
-                using (var lector = comando.ExecuteReader())
-                {
-                    return Filas(lector, 1).FirstOrDefault();
-                }
-            });
+            return this.Consultar(sql, new[] { Row }, 1).FirstOrDefault();
         }
 
         public void AS_Execute(string ProviderName, string CommandText, ref object Params, ref object OwnerData)
@@ -219,6 +201,18 @@ namespace AppServer
                     return accion(comando);
                 }
             }
+        }
+
+        /// <summary>Runs a query and reads at most maximo of its rows (all when it is negative).</summary>
+        private List<string> Consultar(string sql, IEnumerable<object> valores, int maximo)
+        {
+            return this.Ejecutar(sql, valores, comando =>
+            {
+                using (var lector = comando.ExecuteReader())
+                {
+                    return Filas(lector, maximo);
+                }
+            });
         }
 
         private List<string> Columnas(string tabla)

@@ -56,11 +56,17 @@ namespace KGnHabdaBD.Tests
             this.abiertos.ForEach(kgn => kgn.Dispose());
         }
 
-        private KGnHabda Conectar(Servidor servidor, string clave = "clave")
+        private KGnHabda Abrir(Servidor servidor)
         {
             var kgn = new KGnHabda();
             this.abiertos.Add(kgn);
             kgn.Set_Appserver(servidor.Direccion, "KGnHabdaWCF");
+            return kgn;
+        }
+
+        private KGnHabda Conectar(Servidor servidor, string clave = "clave")
+        {
+            var kgn = this.Abrir(servidor);
             object datos;
             string error;
             kgn.ProgramLogin(new object[] { "ADMIN", clave }, out datos, out error);
@@ -86,9 +92,7 @@ namespace KGnHabdaBD.Tests
         [Fact]
         public void ProgramLoginDevuelveElUsuarioOElErrorDelServidor()
         {
-            var kgn = new KGnHabda();
-            this.abiertos.Add(kgn);
-            kgn.Set_Appserver(this.servidor.Direccion, "KGnHabdaWCF");
+            var kgn = this.Abrir(this.servidor);
             object datos;
             string error;
             Assert.Equal(1, kgn.ProgramLogin(new object[] { "ADMIN", "mala" }, out datos, out error));
