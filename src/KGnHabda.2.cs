@@ -175,8 +175,10 @@ namespace KGnHabdaBD
         }
 
         /// <summary>
-        /// Retried once after a reconnect and fresh login on a lost connection or timeout. pStError
-        /// comes from the service on every successful path.
+        /// Retried once after a reconnect and fresh login on a lost connection. After a timeout the
+        /// statement may already have run, so it reconnects and logs in again but reports the
+        /// timeout instead of running it twice. pStError comes from the service on every successful
+        /// path.
         /// </summary>
         public int EjecutarSQL(object pDataIN, out object pDataOUT, out string pStError)
         {
@@ -201,14 +203,10 @@ namespace KGnHabdaBD
                 pDataOUT = pObj;
                 return res;
             }
-            catch (TimeoutException)
+            catch (TimeoutException exception4)
             {
                 this.InicializaServer();
-                object[] vObj = (object[])pDataIN;
-                object[] pObj;
-                int res = com.EjecutarSQL(vObj, out pObj, out pStError);
-                pDataOUT = pObj;
-                return res;
+                throw new COMException(exception4.GetType().FullName + "  " + Message);
             }
 
             catch (Exception exception3) { throw new COMException(exception3.GetType().FullName  + "  " + exception3.Message); }

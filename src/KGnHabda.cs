@@ -18,9 +18,10 @@ namespace KGnHabdaBD
         private IAppServerService com;
 
         /// <summary>
-        /// Calls the service once. After a CommunicationException or TimeoutException it
-        /// reconnects, logs in again and calls once more. A failure on that second call is not
-        /// wrapped in COMException.
+        /// Calls the service once. After a CommunicationException it reconnects, logs in again and
+        /// calls once more. A failure on that second call is not wrapped in COMException. After a
+        /// TimeoutException the server may already have applied the delta, so it reconnects and
+        /// logs in again but reports the timeout instead of sending the delta twice.
         /// </summary>
         public object AS_ApplyUpdates(string ProviderName, object Delta, int MaxErrors, out int ErrorCount, ref object OwnerData)
         {
@@ -51,15 +52,10 @@ namespace KGnHabdaBD
                 }
                 return obj4;
             }
-            catch (TimeoutException)
+            catch (TimeoutException exception3)
             {
                 this.InicializaServer();
-                object obj6 = this.com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
-                if (obj6 == null)
-                {
-                    return DBNull.Value;
-                }
-                return obj6;
+                throw new COMException(exception3.GetType().FullName + Message);
             }
             catch (Exception exception2)
             {

@@ -40,6 +40,12 @@ namespace KGnHabdaBD
             // supplying them again.
             g_valueA = valueA;
             g_valueB = valueB;
+            // A channel from an earlier call is lost or replaced: it is aborted so its session and
+            // connection are released.
+            if (this.com != null)
+            {
+                ((System.ServiceModel.IClientChannel)this.com).Abort();
+            }
             var client = new ServiceWrapper<ServiceReference.IAppServerService>(valueA, valueB);
             this.com = client.Channel;
         }

@@ -168,13 +168,24 @@ namespace KGnHabdaBD.Tests
         }
 
         [Fact]
-        public void EjecutarSQLIngresaDeNuevoTrasPerderLaSesion()
+        public void TrasPerderLaSesionIngresaDeNuevoYNoRepiteLosCambios()
         {
+            // Under Mono a session dropped during a call shows on the client as a timeout, after
+            // which a change may have been made: it is reported, not sent again.
             using (var conInactividad = new Servidor(TimeSpan.FromSeconds(1)))
             {
-                var kgn = this.Conectar(conInactividad);
+                IAppServer kgn = this.ConTabla(conInactividad, "PS");
                 Thread.Sleep(1500);
-                Assert.Equal(new object[] { "ab" }, Sql(kgn, "SELECT @p1 || @p2", "a", "b"));
+                var exception = Assert.Throws<COMException>(() => Sql((KGnHabda)kgn, "DELETE FROM PS"));
+                Assert.EndsWith("por favor ingrese nuevamente", exception.Message);
+                Thread.Sleep(1500);
+                int errores;
+                object propietario = null;
+                Assert.Throws<COMException>(() => kgn.AS_ApplyUpdates("PS", "DELETE FROM PS", -1, out errores, ref propietario));
+                Thread.Sleep(1500);
+                int registros;
+                object parametros = DBNull.Value;
+                Assert.Equal("1|Ana\n2|Luis", kgn.AS_GetRecords("PS", -1, out registros, 0, null, ref parametros, ref propietario));
             }
         }
 
