@@ -28,13 +28,13 @@ namespace KGnHabdaBD
             
             try
             {
-                object obj2 = this.com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
+                object resultado = this.com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
                 // A null result becomes DBNull so the COM caller receives a Null variant.
-                if (obj2 == null)
+                if (resultado == null)
                 {
                     return DBNull.Value;
                 }
-                return obj2;
+                return resultado;
             }
             catch (FaultException exception)
             {
@@ -45,12 +45,12 @@ namespace KGnHabdaBD
             catch (CommunicationException)
             {
                 this.InicializaServer();
-                object obj4 = this.com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
-                if (obj4 == null)
+                object resultado = this.com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
+                if (resultado == null)
                 {
                     return DBNull.Value;
                 }
-                return obj4;
+                return resultado;
             }
             catch (TimeoutException exception3)
             {
@@ -79,22 +79,22 @@ namespace KGnHabdaBD
             {
                 Params = "";
             }
-            object[] objArray = null;
+            object[] parametros = null;
             if ((Params is object[]) && !(Params is DBNull))
             {
-                objArray = (object[])Params;
+                parametros = (object[])Params;
             }
             else
             {
-                objArray = new object[] { Params };
+                parametros = new object[] { Params };
             }
             try
             {
-                object obj4 = this.com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref objArray, ref OwnerData);
-                // The parameters coming back from the service stay in objArray. The caller's
+                object resultado = this.com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref parametros, ref OwnerData);
+                // The parameters coming back from the service stay in parametros. The caller's
                 // Params is always reset to an empty string on success.
                 Params = "";
-                return obj4;
+                return resultado;
             }
 
             catch (FaultException exception)
@@ -104,16 +104,16 @@ namespace KGnHabdaBD
             catch (CommunicationException)
             {
                 this.InicializaServer();
-                object obj5 = this.com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref objArray, ref OwnerData);
+                object resultado = this.com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref parametros, ref OwnerData);
                 Params = "";
-                return obj5;
+                return resultado;
             }
             catch (TimeoutException)
             {
                 this.InicializaServer();
-                object obj6 = this.com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref objArray, ref OwnerData);
+                object resultado = this.com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref parametros, ref OwnerData);
                 Params = "";
-                return obj6;
+                return resultado;
             }
             catch (Exception exception2)
             {
@@ -127,18 +127,18 @@ namespace KGnHabdaBD
         /// </summary>
         public object AS_DataRequest(string ProviderName, object Data)
         {
-            object[] objArray = null;
+            object[] datos = null;
             if (!(Data is DBNull))
             {
-                objArray = (object[])Data;
+                datos = (object[])Data;
             }
             else
             {
-                objArray = new object[] { "" };
+                datos = new object[] { "" };
             }
             try
             {
-                return this.com.AS_DataRequest(ProviderName, objArray);
+                return this.com.AS_DataRequest(ProviderName, datos);
             }
             catch (FaultException exception)
             {
@@ -149,7 +149,7 @@ namespace KGnHabdaBD
                 // Only a lost connection is retried here. A timeout is reported with the
                 // inactivity message instead.
                 this.InicializaServer();
-                return this.com.AS_DataRequest(ProviderName, objArray);
+                return this.com.AS_DataRequest(ProviderName, datos);
             }
             catch (TimeoutException exception3)
             {
