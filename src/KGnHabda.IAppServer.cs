@@ -80,7 +80,7 @@ namespace KGnHabdaBD
                 Params = "";
             }
             object[] parametros = null;
-            if ((Params is object[]) && !(Params is DBNull))
+            if (Params is object[])
             {
                 parametros = (object[])Params;
             }

@@ -151,8 +151,7 @@ namespace KGnHabdaBD
                 // A single attempt. A wrong argument type or any service error comes back as a
                 // COMException.
                 object[] vObj = (object[])pDataIN;
-                int res = com.GenerarRMT(vObj);
-                return res;
+                return com.GenerarRMT(vObj);
             }
             catch (FaultException exception) { throw new COMException(exception.Message); }
             catch (CommunicationException exception2) { throw new COMException(exception2.GetType().FullName + "  " + Message); }
